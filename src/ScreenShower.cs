@@ -121,7 +121,6 @@ public class ScreenShower : MonoBehaviour
 	{
 		sizeY = PipeFactory.sizeY;
 		gameOver.gameObject.transform.localPosition = gameOverPosSt;
-		spaceCollider.enabled = false;
 		whiteShowed = false;
 		hideTutorial = false;
 		tooltipAnch.enabled = true;
@@ -170,6 +169,7 @@ public class ScreenShower : MonoBehaviour
 		effectStart = true;
 		// Zero scale lets the tooltip grow in from nothing. The tap area stays off until that
 		// scale tween completes.
+		spaceCollider.enabled = false;
 		tooltip.gameObject.transform.localScale = new Vector3(0.0f,0.0f,0.0f);
 	}
 
