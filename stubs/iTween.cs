@@ -17,7 +17,7 @@ public class iTween : MonoBehaviour {
     bool local;
     Vector3 from;
     Vector3 to;
-    float time = -1;
+    float time;
     float elapsed;
 
     public static void MoveTo(GameObject target, Hashtable args) {
@@ -55,11 +55,12 @@ public class iTween : MonoBehaviour {
         }
     }
 
+    void Start() {
+        from = value;
+        time = args.ContainsKey("time") ? (float)args["time"] : Vector3.Distance(from, to) / (float)args["speed"];
+    }
+
     void Update() {
-        if (time < 0) {
-            from = value;
-            time = args.ContainsKey("time") ? (float)args["time"] : Vector3.Distance(from, to) / (float)args["speed"];
-        }
         elapsed += Time.deltaTime;
         value = Vector3.Lerp(from, to, time > 0 ? elapsed / time : 1);
         if (elapsed >= time) {
