@@ -8,7 +8,7 @@ using UnityEngine;
 /// the typed commands.
 /// </summary>
 public class GameScene {
-    public const string commands = "commands: tap, play, rate, wait N, home";
+    public const string commands = "commands: tap, play, rate, wait N, back";
 
     public Transform root;
     public ScreenShower screenShower;
@@ -213,10 +213,10 @@ public class GameScene {
             press(rateButton, screenShower.rateBtn);
         else if (name == "wait" && words.Length == 2 && int.TryParse(words[1], out frames) && frames >= 0)
             wait(frames);
-        else if (name == "home") {
-            Input.held.Add(KeyCode.Home);
+        else if (name == "back") {
+            Input.held.Add(KeyCode.Escape);
             wait(1);
-            Input.held.Remove(KeyCode.Home);
+            Input.held.Remove(KeyCode.Escape);
         }
         else
             return commands;

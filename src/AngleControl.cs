@@ -56,6 +56,8 @@ public class AngleControl : MonoBehaviour {
         transform.localRotation = Quaternion.Euler(new Vector3(transform.localRotation.x, transform.localRotation.y, 0));
         jump = false;
         fall = false;
+        state = 0;
+        state2 = 0;
         rigidbody2D.velocity = new Vector2(0,0);
         rigidbody2D.isKinematic = false;
         birdAnimator.reset();

@@ -154,9 +154,10 @@ public class PipeFactory : MonoBehaviour {
                 targetPipe.scoreActive = false;
             }
             // Moves in world space with a fixed 0.0017 factor, not moveSpeed; each frame closes
-            // that fraction of the gap to lastPosition.
+            // that fraction of the gap to lastPosition's x, and the pipe keeps its height.
             targetPipeTrans.position = Vector3.Lerp(targetPipeTrans.position,
-                                                    lastPosition, Time.deltaTime*0.0017f);
+                                                    new Vector3(lastPosition.x, targetPipeTrans.position.y, targetPipeTrans.position.z),
+                                                    Time.deltaTime*0.0017f);
         }
         if (oneIgnore) {
             oneIgnore = false;

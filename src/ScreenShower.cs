@@ -139,7 +139,7 @@ public class ScreenShower : MonoBehaviour
 		tutorialColor.a = 1.0f;
 		whiteColor.a = 0.0f;
 		gameplayScore.SetActive(true);
-		gameplayScore.transform.position = topPositionTitle;	
+		gameplayScore.transform.position = sensorTop.position;	
 		whiteScreen.color = whiteColor;
 		tooltip.color = tutorialColor;
 		// On the first round the title is shown and the banner hidden. On later rounds the banner

@@ -126,7 +126,7 @@ public class TapManager : MonoBehaviour
 	}
 	void Update()
 	{
-		if (Input.GetKey(KeyCode.Home))
+		if (Input.GetKey(KeyCode.Escape))
 		{
 			Application.Quit();		
 		}

@@ -201,7 +201,7 @@ public static class Debug {
     }
 }
 
-public enum KeyCode { Home }
+public enum KeyCode { Escape }
 
 public static class Input {
     /// <summary>

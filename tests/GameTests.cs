@@ -153,8 +153,8 @@ public class GameTests {
     }
 
     [Fact]
-    public void homeQuits() {
-        scene.run("home");
+    public void backQuits() {
+        scene.run("back");
         Assert.True(Application.quitting);
         int frame = scene.frame;
         scene.run("wait 5");
