@@ -155,8 +155,9 @@ public class PipeFactory : MonoBehaviour {
             }
             // Moves in world space with a fixed 0.0017 factor, not moveSpeed; each frame closes
             // that fraction of the gap to lastPosition's x, and the pipe keeps its height.
-            targetPipeTrans.position = Vector3.Lerp(targetPipeTrans.position,
-                                                    new Vector3(lastPosition.x, targetPipeTrans.position.y, targetPipeTrans.position.z),
+            Vector3 pipePosition = targetPipeTrans.position;
+            targetPipeTrans.position = Vector3.Lerp(pipePosition,
+                                                    new Vector3(lastPosition.x, pipePosition.y, pipePosition.z),
                                                     Time.deltaTime*0.0017f);
         }
         if (oneIgnore) {
