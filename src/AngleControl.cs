@@ -18,8 +18,8 @@ public class AngleControl : MonoBehaviour {
 
     float maxEuler;
     float minEuler;
-    float state;
-    float state2;
+    float upRotateProgress;
+    float downRotateProgress;
     bool fall = false;
     
     
@@ -35,7 +35,7 @@ public class AngleControl : MonoBehaviour {
     public AudioSource punch;
     public AudioSource falling;
 
-    int targetAnimator;
+    int targetAnimatorIndex;
 
     void Start () {
         birdMaxRotation = new Vector3(0,0,maxRotation);
@@ -56,16 +56,16 @@ public class AngleControl : MonoBehaviour {
         transform.localRotation = Quaternion.Euler(new Vector3(transform.localRotation.x, transform.localRotation.y, 0));
         jump = false;
         fall = false;
-        state = 0;
-        state2 = 0;
+        upRotateProgress = 0;
+        downRotateProgress = 0;
         rigidbody2D.velocity = new Vector2(0,0);
         rigidbody2D.isKinematic = false;
         birdAnimator.reset();
     }
 
     public void selectNewBird() {
-        targetAnimator = Random.Range(0, allBirds.Length);
-        birdAnimator = allBirds[targetAnimator];
+        targetAnimatorIndex = Random.Range(0, allBirds.Length);
+        birdAnimator = allBirds[targetAnimatorIndex];
         // Every animator is paused and disabled first, so only the randomly picked bird is left
         // running.
         for (int i = 0; i < allBirds.Length; i++) {
@@ -145,20 +145,20 @@ public class AngleControl : MonoBehaviour {
     void checkAngle() {
         Quaternion rot = transform.localRotation;
         if (jump) {
-            state += rotationSpeedU;
-            rot = Quaternion.Lerp(rot, Quaternion.Euler(birdMaxRotation),state);
-            if (state >= 1) {
+            upRotateProgress += rotationSpeedU;
+            rot = Quaternion.Lerp(rot, Quaternion.Euler(birdMaxRotation),upRotateProgress);
+            if (upRotateProgress >= 1) {
                 jump = false;
-                state = 0;
+                upRotateProgress = 0;
             }
-            state2 = 0;
+            downRotateProgress = 0;
             fall = false;
         }
         else if (fall) {
             // The wings stop flapping while the bird dives.
             birdAnimator.setPause();
-            state2 += rotationSpeedD;
-            rot = Quaternion.Lerp(rot, Quaternion.Euler(birdMinRotation),state2);
+            downRotateProgress += rotationSpeedD;
+            rot = Quaternion.Lerp(rot, Quaternion.Euler(birdMinRotation),downRotateProgress);
         }
         else if (rigidbody2D.velocity.y < speedForDownRotate) {
             fall = true;
