@@ -16,7 +16,7 @@ public class PipeFactory : MonoBehaviour {
     float startPosition;
     float distance;
     float position;
-    int ff;
+    int pipeIndex;
     int length;
     float holeSize;
         
@@ -50,15 +50,14 @@ public class PipeFactory : MonoBehaviour {
 
     public ScreenShower screenShower;
 
-    bool oneIgnore;
+    bool pipePassed;
     
     void Start () {
         sizeX = Vector3.Distance(sensorTopRight.localPosition, sensorTopLeft.localPosition);
         sizeY = Vector3.Distance(sensorTop.localPosition, sensorRealBottom.localPosition);
         screenShower.setSizeY();
         GroundFactory.sizeX = sizeX;
-        // Based on the first frame's deltaTime; the value is not used anywhere else in the shown
-        // code.
+        // Based on the first frame's deltaTime; nothing else reads the value.
         moveSpeed = sizeX / (timeForFullMove/Time.deltaTime);
         moveSpeed = moveSpeed < 0 ? -moveSpeed : moveSpeed;
         moveSpeedVec = new Vector3(-moveSpeed, 0, 0);
@@ -123,20 +122,20 @@ public class PipeFactory : MonoBehaviour {
         if (block)
             return;
 
-        for (ff = 0; ff < length; ff++) {
-            targetPipe = allPipes[ff];
+        for (pipeIndex = 0; pipeIndex < length; pipeIndex++) {
+            targetPipe = allPipes[pipeIndex];
             targetPipeTrans = targetPipe.transform;
             targetPipeLP = targetPipeTrans.localPosition;
             if (targetPipeLP.x < lastPosition.x) {
                 // The first pipe wraps behind the last one, which keeps the order circular.
-                if (ff == 0) {
+                if (pipeIndex == 0) {
                     newTubePos.Set(allPipes[length-1].transform.localPosition.x + distance,
                                                targetPipeLP.y,
                                                targetPipeLP.z);
                     
                 }
                 else {
-                    newTubePos.Set(allPipes[ff-1].transform.localPosition.x + distance,
+                    newTubePos.Set(allPipes[pipeIndex-1].transform.localPosition.x + distance,
                                                 targetPipeLP.y,
                                                 targetPipeLP.z);
                 }
@@ -150,7 +149,7 @@ public class PipeFactory : MonoBehaviour {
             // Any number of pipes passed in one frame adds only one point.
             if (targetPipe.scoreActive && birdPosX > targetPipeLP.x) {
                 Debug.Log("add score " + targetPipe);
-                oneIgnore = true;
+                pipePassed = true;
                 targetPipe.scoreActive = false;
             }
             // Moves in world space with a fixed 0.0017 factor, not moveSpeed; each frame closes
@@ -160,8 +159,8 @@ public class PipeFactory : MonoBehaviour {
                                                     new Vector3(lastPosition.x, pipePosition.y, pipePosition.z),
                                                     Time.deltaTime*0.0017f);
         }
-        if (oneIgnore) {
-            oneIgnore = false;
+        if (pipePassed) {
+            pipePassed = false;
             scoring.addOneScore();           
         }
 	}
