@@ -25,8 +25,8 @@ public class GroundFactory : MonoBehaviour {
     public float speed;
     public static float sizeX = 0;
 
-    bool one = true;
-    bool once = true;
+    bool mainOne = true;
+    bool justChanged = true;
 
 	void Start () {
         
@@ -56,15 +56,15 @@ public class GroundFactory : MonoBehaviour {
     void changeMainOne() {
         gr2Anchor.enabled = true;
         gr1Anchor.enabled = false;
-        one = true;
-        once = true;
+        mainOne = true;
+        justChanged = true;
     }
 
     void changeMainTwo() {
         gr2Anchor.enabled = false;
         gr1Anchor.enabled = true;
-        one = false;
-        once = true;
+        mainOne = false;
+        justChanged = true;
     }
 
     // Update is called once per frame
@@ -72,13 +72,13 @@ public class GroundFactory : MonoBehaviour {
         if (block)
             return;
         
-        if (one) {
+        if (mainOne) {
             targetGround.localPosition = Vector3.Lerp(targetGround.localPosition,
                                                       lastPosition, Time.deltaTime*speed);
             // The first frame after a swap only moves the tile and skips the edge check, so the
             // new anchor can place the other tile first.
-            if (once) {
-                once = false;
+            if (justChanged) {
+                justChanged = false;
                 return;
             }
             if (targetGround2.localPosition.x < topLeftSensor.localPosition.x) {
@@ -88,8 +88,8 @@ public class GroundFactory : MonoBehaviour {
         else {
             targetGround2.localPosition = Vector3.Lerp(targetGround2.localPosition,
                                                         lastPosition, Time.deltaTime*speed);
-            if (once) {
-                once = false;
+            if (justChanged) {
+                justChanged = false;
                 return;
             }
             if (targetGround.localPosition.x < topLeftSensor.localPosition.x) {
